@@ -6,7 +6,7 @@ namespace Rendario.Mail {
     public class SmtpSender : ISender {
         public void SendMail(MailMessage message, MailServerSettings server, Credentials creds, Attachment[] attachments) {
             try {
-                SmtpClient client = new SmtpClient(server.Address, server.Port);
+                using SmtpClient client = new SmtpClient(server.Address, server.Port);
                 // The setting is in seconds and SmtpClient expects milliseconds, so 30 becomes
                 // 30000.
                 client.Timeout = server.TimeoutSeconds * 1000;
@@ -16,7 +16,7 @@ namespace Rendario.Mail {
                     // being decoded.
                     client.Credentials = new NetworkCredential(creds.Username, string.IsNullOrEmpty(creds.EncodedPassword) ? "" : CryptoString.Decode(creds.EncodedPassword));
                 }
-                System.Net.Mail.MailMessage mm = new System.Net.Mail.MailMessage();
+                using System.Net.Mail.MailMessage mm = new System.Net.Mail.MailMessage();
                 mm.From = new MailAddress(message.From);
                 foreach (Recipient to in message.Recipients) {
                     mm.To.Add(new MailAddress(to.Address, to.DisplayName));

@@ -18,7 +18,7 @@ namespace Rendario.Mail.Tests {
                 StreamWriter writer = new(stream) { AutoFlush = true, NewLine = "\r\n" };
                 writer.WriteLine("220 test");
                 string line = "";
-                // No QUIT comes: the session ends at the lone "." that closes DATA.
+                // The session ends at the lone "." that closes DATA, before QUIT.
                 while (line != ".") {
                     lines.Add(line = reader.ReadLine());
                     writer.WriteLine(line.Split(' ')[0] switch { "EHLO" => "250-test\r\n250 AUTH LOGIN", "AUTH" => "334 ok", "MAIL" => mailReply, "DATA" => "354 ok", _ => "250 ok" });
